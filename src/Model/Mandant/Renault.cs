@@ -1,0 +1,9 @@
+namespace SELDAVIO.Model.Mandant
+{
+	/// <summary>
+	/// Renault files are produced exactly like Opel's.
+	/// </summary>
+	internal class Renault : Opel
+	{
+	}
+}

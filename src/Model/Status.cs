@@ -1,0 +1,8 @@
+namespace SELDAVIO.Model
+{
+    public class Status
+    {
+        public Ampelstatus Ampelstatus;
+        public string Message; 
+    }
+}
