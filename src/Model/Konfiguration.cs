@@ -164,7 +164,7 @@ namespace SELDAVIO.Model
     public class EinstellungenXml
     {
         public bool KontoOhneUebersetzungUebernehmen;
-        public SteuerungsdateienXml Steuerungsdateien;
+        public SteuerungsdateienXml Steuerungsdateien = new SteuerungsdateienXml();
         private string _geschaeftsjahr;
         public string Haendler = "Autohaus";
         public SELDAVIO.Model.Mandant.Mandanten Mandantenname = Mandant.Mandanten.Opel;

@@ -1,6 +1,7 @@
 namespace SELDAVIO.View
 {
     using Model;
+    using Mandant = global::SELDAVIO.Model.Mandant;
     using System;
     using System.Data.Odbc;
     using System.Windows;

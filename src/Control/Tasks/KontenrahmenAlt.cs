@@ -44,7 +44,6 @@ namespace SELDAVIO.Control.Tasks {
                 {"FehlenderCase", new List<string> {"Konten ohne Case"}},
                 {"FehlerhafteZeile", new List<string> {"Im Kontenrahmen nicht als Konto erkannte Zeilen"}}
             };
-            var msgs = "";
             var reader = new StreamReader(
                 Config.Kontenrahmen, Constants.CsvEncoding);
             reader.ReadLine(); // skip first line
@@ -62,20 +61,7 @@ namespace SELDAVIO.Control.Tasks {
                     exceptions["FehlerhafteZeile"].Add(ex.Message);
                 }
             }
-            foreach (var exceptionGruppe in exceptions.Values) {
-                if (exceptionGruppe.Count <= 1)
-                    continue;
-                // Count includes the heading, so the number shown is one more than the number of
-                // problem lines.
-                msgs += String.Format("{0}: {1}{2}",
-                    exceptionGruppe[0], exceptionGruppe.Count, Environment.NewLine);
-                Logger.Progress(String.Format("{0} ({1}){2}{3}{4}",
-                    exceptionGruppe[0], exceptionGruppe.Count, Environment.NewLine,
-                    String.Join(Environment.NewLine, exceptionGruppe.ToArray()), Environment.NewLine));
-            }
-            if (!msgs.Equals("")) {
-                ReportProgress(80, msgs);
-            }
+            ProblemeMelden(exceptions.Values);
             reader.Close();
         }
 

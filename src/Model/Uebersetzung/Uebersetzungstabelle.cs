@@ -47,7 +47,7 @@ namespace SELDAVIO.Model.Uebersetzung
             return HerstellerKontenrahmen.Get(KontoUebersetzen(haendlerKonto, split));
         }
 
-        private String KontoUebersetzen(HaendlerKonto haendlerKonto, bool split)
+        internal String KontoUebersetzen(HaendlerKonto haendlerKonto, bool split)
         {
             return _uebersetzungstabelle[haendlerKonto.Kontonummer].Uebersetzen(haendlerKonto, split);
         }

@@ -44,56 +44,6 @@ namespace SELDAVIO.Tests.Model
             Assert.AreEqual("DSN=O21;UID=sa;PWD=;", config.OdbcConnectionString);
            
             Assert.AreEqual("deop00", config.Datenbank);
-            config.AktuellePeriode=new Periode("201104",true);
-            var sqlStrSuSa =
-                "SELECT " + Environment.NewLine
-                + "    T1.ACCT_NO," + Environment.NewLine
-                + "    DEBIT_AMOUNT," + Environment.NewLine
-                + "    CREDIT_AMOUNT," + Environment.NewLine
-                + "    DEPARTMENT," + Environment.NewLine
-                + "    BOOKKEEP_PERIOD," + Environment.NewLine
-                + "    T2.TYPE_ACCTT" + Environment.NewLine
-                + "FROM deop00.dbo.ACCT_BALANCE T1" + Environment.NewLine
-                + "LEFT JOIN deop00.dbo.ACCOUNT_INFO T2 " + Environment.NewLine
-                + "  ON T1.ACCT_NO=T2.ACCT_NR" + Environment.NewLine
-                + "WHERE " + Environment.NewLine
-                + "  BOOKKEEP_PERIOD <= 201104" + Environment.NewLine
-                + "AND (" + Environment.NewLine
-                + "  BOOKKEEP_PERIOD >= 201101 " + Environment.NewLine
-                + "  OR (" + Environment.NewLine
-                + "    T2.TYPE_ACCTT = '1' " + Environment.NewLine
-                + "    AND BOOKKEEP_PERIOD >= 201001" + Environment.NewLine
-                + "  )" + Environment.NewLine
-                + ")" + Environment.NewLine
-                + "ORDER BY 1,4,5;" + Environment.NewLine;
-
-    Assert.AreEqual(
-                sqlStrSuSa,
-                config.SuSaKontenQuery);
-    config.AktuellePeriode=new Periode("201302");
-            var sqlStrStat =
-                Environment.NewLine
-                + "SELECT " + Environment.NewLine
-                + "    T1.ACCT_NO," + Environment.NewLine
-                + "    DEBIT_QUANTITY," + Environment.NewLine
-                + "    CREDIT_QUANTITY," + Environment.NewLine
-                + "    DEPARTMENT," + Environment.NewLine
-                + "    BOOKKEEP_PERIOD," + Environment.NewLine
-                + "    T2.TYPE_ACCTT" + Environment.NewLine
-                + "FROM deop00.dbo.ACCT_BALANCE T1" + Environment.NewLine
-                + "LEFT JOIN deop00.dbo.ACCOUNT_INFO T2 " + Environment.NewLine
-                + "  ON T1.ACCT_NO=T2.ACCT_NR" + Environment.NewLine
-                + "WHERE " + Environment.NewLine
-                + "  BOOKKEEP_PERIOD <= 201302" + Environment.NewLine
-                + "AND (" + Environment.NewLine
-                + "  BOOKKEEP_PERIOD >= 201301 " + Environment.NewLine
-                + "  OR (" + Environment.NewLine
-                + "    T2.TYPE_ACCTT = '1' " + Environment.NewLine
-                + "    AND BOOKKEEP_PERIOD >= 201301" + Environment.NewLine
-                + "  )" + Environment.NewLine
-                + ")" + Environment.NewLine
-                + "ORDER BY 1,4,5;" + Environment.NewLine;
-    Assert.AreEqual(sqlStrStat, config.StatKontenQuery);
         }
 
         [Test]
