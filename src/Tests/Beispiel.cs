@@ -19,7 +19,23 @@ namespace SELDAVIO.Tests
     {
         public readonly string Ordner = Path.Combine(Path.GetTempPath(), "seldavio-" + Guid.NewGuid().ToString("N"));
 
-        public Beispiel()
+        /// <summary>
+        /// The balance lines of the example's import, in the Opel layout: revenue (case E-) and
+        /// creditor (B-) change sign, balance accounts (Kontoart 1) go to department 0/07; the
+        /// Jahresergebnis account (zero) and the unknown dealer account 09999 stay out.
+        /// </summary>
+        public static readonly string[] Balance = {
+            Zeile("10140000", 1000), Zeile("20240000", 500), Zeile("10160000", 600),
+            Zeile("00712000", 700), Zeile("00716000", 200), Zeile("10190100", 12), Zeile("20290100", 5)
+        };
+
+        public static string Zeile(string konto, decimal summe)
+        {
+            return konto.PadRight(20) + string.Format("{0,18:0.00}", summe).Replace(',', '.');
+        }
+
+        /// <param name="stubs">with the config of stubs/, whose queries read the stand-in database</param>
+        public Beispiel(bool stubs = false)
         {
             var quelle = Path.Combine(TestContext.CurrentContext.TestDirectory, "example");
             foreach (var datei in Directory.GetFiles(quelle, "*", SearchOption.AllDirectories))
@@ -28,6 +44,8 @@ namespace SELDAVIO.Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(ziel));
                 File.Copy(datei, ziel);
             }
+            if (stubs)
+                File.Copy(Path.Combine(TestContext.CurrentContext.TestDirectory, "stubs", "seldavio.xml"), ConfigDatei, true);
             Directory.SetCurrentDirectory(Ordner);
             Laden();
         }
@@ -69,14 +87,23 @@ namespace SELDAVIO.Tests
             return File.ReadAllLines(Path.Combine(Ordner, "export", "2013", "export_2013-11_" + art));
         }
 
+        /// <summary>The balance file's body lines, without header and footer.</summary>
+        public string[] BalanceBody()
+        {
+            var balance = Export("balance.txt");
+            return balance.Skip(1).Take(balance.Length - 2).ToArray();
+        }
+
         /// <summary>
         /// Runs the nine tasks as the main window does; once ManuelleKonten has finished, the
         /// manual accounts are handed to <paramref name="bearbeiten"/> in place of the window.
         /// </summary>
-        public Ampel[] Lauf(Action<TaskManager, Task> beendet = null, Action<HaendlerKonto> bearbeiten = null)
+        public Ampel[] Lauf(Action<TaskManager, Task> beendet = null, Action<HaendlerKonto> bearbeiten = null,
+            bool offline = true, bool sichern = false)
         {
             var taskManager = new TaskManager();
-            taskManager.Data.Offlinemodus = true;
+            taskManager.Data.Offlinemodus = offline;
+            taskManager.Data.ImportdatenSichern = sichern;
             taskManager.CreateTasks((s, e) =>
             {
                 var aufgabe = taskManager.GetAufgabeByWorker((BackgroundWorker) s);

@@ -26,11 +26,6 @@ namespace SELDAVIO.Tests.Control
             Beispiel.Aufraeumen();
         }
 
-        private static string Zeile(string konto, decimal summe)
-        {
-            return konto.PadRight(20) + string.Format("{0,18:0.00}", summe).Replace(',', '.');
-        }
-
         [Test]
         public void LaufImOfflinemodusExportiertDieUebersetztenKonten()
         {
@@ -47,12 +42,7 @@ namespace SELDAVIO.Tests.Control
 
             var balance = _beispiel.Export("balance.txt");
             Assert.AreEqual("AA123456F1113 .20EUR", balance.First());
-            // Revenue (case E-) and creditor (B-) change sign; balance accounts (Kontoart 1) go to
-            // department 0/07; the Jahresergebnis account and the unknown 09999 stay out.
-            CollectionAssert.AreEquivalent(new[] {
-                Zeile("10140000", 1000), Zeile("20240000", 500), Zeile("10160000", 600),
-                Zeile("00712000", 700), Zeile("00716000", 200), Zeile("10190100", 12), Zeile("20290100", 5)
-            }, balance.Skip(1).Take(balance.Length - 2));
+            CollectionAssert.AreEquivalent(Beispiel.Balance, _beispiel.BalanceBody());
             Assert.AreEqual("XX123456F1113", balance.Last());
 
             CollectionAssert.Contains(_beispiel.Export("accounts.txt"), "10140000".PadRight(42) + "Erloese Neuwagen");
@@ -118,7 +108,7 @@ namespace SELDAVIO.Tests.Control
             // takes the negated sum.
             Assert.AreEqual(Ampelstatus.Gelb, ampeln[4].Status);
             StringAssert.Contains("Die Summe über alle SuSa-Konten ist", ampeln[4].Message);
-            CollectionAssert.Contains(balance, Zeile("10108000", -30));
+            CollectionAssert.Contains(balance, Beispiel.Zeile("10108000", -30));
         }
 
         [Test]
@@ -128,7 +118,7 @@ namespace SELDAVIO.Tests.Control
             var ampeln = _beispiel.Lauf();
 
             Assert.AreEqual(Ampelstatus.Gruen, ampeln[6].Status);
-            CollectionAssert.Contains(_beispiel.Export("balance.txt"), Zeile("10109999", 400));
+            CollectionAssert.Contains(_beispiel.Export("balance.txt"), Beispiel.Zeile("10109999", 400));
             Assert.IsFalse(_beispiel.Export("protokoll.csv").Any(z => z.Contains("Debug")));
         }
 
@@ -145,7 +135,7 @@ namespace SELDAVIO.Tests.Control
             _beispiel.Laden();
             _beispiel.Lauf(bearbeiten: konto => konto.SaldoAusVormonat());
 
-            CollectionAssert.Contains(_beispiel.Export("balance.txt"), Zeile("10195000", 42));
+            CollectionAssert.Contains(_beispiel.Export("balance.txt"), Beispiel.Zeile("10195000", 42));
             var gespeichert = _beispiel.Laden().ManuellesKontoSuchen("95000");
             Assert.AreEqual("Anzahl Mitarbeiter", gespeichert.Bezeichnung);
             Assert.AreEqual(42m, gespeichert.ZugeordneteSaldi.Single(s => s.Periode == "201311").Soll);
