@@ -19,8 +19,6 @@ namespace SELDAVIO.View {
             "Datenimport Stat", "Verarbeitung", "Verrechnung", "Export"
         };
 
-        private TaskManager _taskManager;
-
         public MainWindow() {
             InitializeComponent();
             txtPeriode.Text = DateTime.Now.AddMonths(-1).ToString("yyyyMM");
@@ -35,25 +33,25 @@ namespace SELDAVIO.View {
                     MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 return;
             }
-            _taskManager = new TaskManager();
-            _taskManager.Data.Offlinemodus = cbOfflinemodus.IsChecked == true;
-            _taskManager.Data.ImportdatenSichern = cbImportdatenSichern.IsChecked == true;
-            _taskManager.CreateTasks(AufgabeBeendet, periode);
+            var taskManager = new TaskManager();
+            taskManager.Data.Offlinemodus = cbOfflinemodus.IsChecked == true;
+            taskManager.Data.ImportdatenSichern = cbImportdatenSichern.IsChecked == true;
+            taskManager.CreateTasks((s, args) => AufgabeBeendet(taskManager, (BackgroundWorker) s, args), periode);
             var ampeln = Aufgaben.Select(aufgabe => new Ampel()).ToArray();
             lvAufgaben.ItemsSource = Aufgaben.Select((aufgabe, i) => new KeyValuePair<string, Ampel>(aufgabe, ampeln[i])).ToList();
-            _taskManager.RegisterAmpeln(ampeln);
-            _taskManager.TryRunNextWorker();
+            taskManager.RegisterAmpeln(ampeln);
+            taskManager.TryRunNextWorker();
         }
 
         /// <summary>
         /// Once the ManuelleKonten task has finished, the manual accounts are edited; the
         /// Verrechnung task waits for that.
         /// </summary>
-        private void AufgabeBeendet(object sender, RunWorkerCompletedEventArgs e) {
-            if (e.Error != null || !(_taskManager.GetAufgabeByWorker((BackgroundWorker) sender) is ManuelleKonten))
+        private void AufgabeBeendet(TaskManager taskManager, BackgroundWorker worker, RunWorkerCompletedEventArgs e) {
+            if (e.Error != null || !(taskManager.GetAufgabeByWorker(worker) is ManuelleKonten))
                 return;
-            new ManuelleKontenBearbeiten(_taskManager.Data.GetManuelleKonten()) {Owner = this}.ShowDialog();
-            _taskManager.Data.AufManuelleKontenWarten.Set();
+            new ManuelleKontenBearbeiten(taskManager.Data.GetManuelleKonten()) {Owner = this}.ShowDialog();
+            taskManager.Data.AufManuelleKontenWarten.Set();
         }
 
         private void BtnEinstellungenClick(object sender, RoutedEventArgs e) {
