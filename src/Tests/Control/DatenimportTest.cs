@@ -35,7 +35,7 @@ namespace SELDAVIO.Tests.Control
                 "01200;500.00;0.00;011;201310;1", "01200;200.00;0.00;011;201311;1", "01600;0.00;-200.00;011;201311;1",
                 "04100;600.00;0.00;011;201311;2", "08400;0.00;-700.00;011;201310;2", "08400;0.00;-300.00;011;201311;2",
                 "08400;0.00;-500.00;022;201311;2", "09999;400.00;0.00;011;201311;2"
-            }, File.ReadAllLines(Path.Combine(beispiel.Ordner, "data", "import", "import_201311_SuSa.txt")).Where(z => z != ""));
+            }, File.ReadAllLines(Path.Combine(beispiel.Ordner, "data", "import", "import_201311_SuSa.txt")));
         }
 
         [Test]
