@@ -96,7 +96,10 @@ namespace SELDAVIO.Control.Tasks {
         }
 
         private void ImportdatenSichern(IEnumerable<string> import) {
-            using (var writer = new StreamWriter(Dateiname, false, Constants.CsvEncoding)) {
+            var fi = new FileInfo(Dateiname);
+            if (fi.Directory != null)
+                fi.Directory.Create();
+            using (var writer = new StreamWriter(fi.FullName, false, Constants.CsvEncoding)) {
                 writer.WriteLine(string.Join(Environment.NewLine, import.ToArray()));
             }
         }

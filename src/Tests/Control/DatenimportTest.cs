@@ -21,12 +21,13 @@ namespace SELDAVIO.Tests.Control
         /// <summary>
         /// The database holds the example's accounts, one of them over two months, and rows
         /// outside the year up to the period that the query leaves out; the saved import holds
-        /// the rows as the query gives them.
+        /// the rows as the query gives them, in a data/import folder that the run creates.
         /// </summary>
         [Test]
         public void ImportUeberOdbcWirdExportiertUndGesichert()
         {
             var beispiel = new Beispiel(stubs: true);
+            Directory.Delete(Path.Combine(beispiel.Ordner, "data", "import"), true);
             var ampeln = beispiel.Lauf(offline: false, sichern: true);
 
             Assert.IsTrue(ampeln.All(a => a.Status == Ampelstatus.Gruen || a.Status == Ampelstatus.Gelb));
