@@ -78,7 +78,7 @@ namespace SELDAVIO.Model.Konto
         /// <summary>
         /// Saldo im Lastschriftsaldo
         /// </summary>
-        [XmlAttribute("Soll")]
+        [XmlIgnore]
         public decimal Soll
         {
             get
@@ -97,9 +97,20 @@ namespace SELDAVIO.Model.Konto
         private decimal _soll;
 
         /// <summary>
+        /// The own amount, without factor, sub-accounts and balances, which the XML holds under
+        /// Soll; sub-accounts and balances are saved beside it.
+        /// </summary>
+        [XmlAttribute("Soll")]
+        public decimal SollEigen
+        {
+            get { return _soll; }
+            set { _soll = value; }
+        }
+
+        /// <summary>
         /// Saldo im Gutschriftsaldo
         /// </summary>
-        [XmlAttribute("Haben")]
+        [XmlIgnore]
         public decimal Haben
         {
             get
@@ -113,6 +124,16 @@ namespace SELDAVIO.Model.Konto
         }
 
         private decimal _haben;
+
+        /// <summary>
+        /// The own amount in Haben, saved as SollEigen is.
+        /// </summary>
+        [XmlAttribute("Haben")]
+        public decimal HabenEigen
+        {
+            get { return _haben; }
+            set { _haben = value; }
+        }
 
         /// <summary>
         /// Bestimmung der Position eines Kontos. Position ist positiv, Negativ ist auf der anderen Bilanzseite. Saldo == 0 ist neutral

@@ -69,13 +69,20 @@ namespace SELDAVIO.Tests.Model
             var config = new Konfiguration(xmlPfad);
             var konto = HaendlerKonto.ManStatNeu("95000");
             konto.Bezeichnung = "Mitarbeiter";
-            config.ManuelleKontenSetzen(new List<HaendlerKonto> { konto });
+            // An account with a minus case, its own amount, a sub-account and a balance keeps its
+            // sums when it is read back.
+            var susa = new HaendlerKonto(KontoTypen.SuSa) { Kontonummer = "08400", Case = "E-", Soll = 5 };
+            susa.SaldoZuordnen("201311", 0, -100);
+            susa.KontoZuordnen(new HaendlerKonto(KontoTypen.SuSa) { Kontonummer = "08401", Soll = 20 });
+            config.ManuelleKontenSetzen(new List<HaendlerKonto> { konto, susa });
             File.WriteAllText(xmlPfad, File.ReadAllText(xmlPfad).Replace("<Haendler>Autohaus<", "<Haendler>Autohaus Nord<"));
 
             var gelesen = KonfigurationLaden("erster_start");
             Assert.AreEqual("Autohaus Nord", gelesen.Haendler);
             Assert.AreEqual(Mandanten.Opel, gelesen.Mandantenname);
             Assert.AreEqual("Mitarbeiter", gelesen.ManuellesKontoSuchen("95000").Bezeichnung);
+            var susaGelesen = gelesen.ManuellesKontoSuchen("08400");
+            Assert.AreEqual(new[] { susa.Soll, susa.Haben, 75m }, new[] { susaGelesen.Soll, susaGelesen.Haben, susaGelesen.Summe });
         }
 
         [Test]
