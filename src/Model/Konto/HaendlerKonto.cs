@@ -235,14 +235,14 @@ namespace SELDAVIO.Model.Konto
         {
             get
             {
-                // A parent writes one row per non-zero sub-account, prefixed with its own number
-                // and name; with no non-zero sub-account it writes no row.
+                // A parent writes each row of its non-zero sub-accounts, prefixed with its own
+                // number and name; with no non-zero sub-account it writes no row.
                 if (ZugeordneteKonten.Count > 0)
                 {
                     // The leading apostrophe keeps spreadsheets from reading the number as a
                     // figure.
                     var csv = "'" + KontonummerFormatiert + ";" + Bezeichnung + ";" ;
-                        return ZugeordneteKonten.FindAll(kto => kto.Summe != 0).Select(kto => csv + kto.KontoCsv[0]).ToList();
+                        return ZugeordneteKonten.FindAll(kto => kto.Summe != 0).SelectMany(kto => kto.KontoCsv.Select(zeile => csv + zeile)).ToList();
                 }
                 // ManStat rows put the name in the second column and the formatted number first;
                 // other rows use the raw number and the account kind.
