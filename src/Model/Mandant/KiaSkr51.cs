@@ -92,18 +92,19 @@ namespace SELDAVIO.Model.Mandant
         public string BalanceBody(HaendlerKonto konto)
         {
             // The account number is expected to have at least six dash-separated parts: account,
-            // make, site, origin, sales channel, cost carrier. With fewer parts the indexing below
-            // throws IndexOutOfRangeException.
+            // make, site, origin, sales channel, cost carrier. A number with fewer parts is not
+            // formatted yet and gets no record.
             var nummern = konto.Kontonummer.Split('-');
+            if (nummern.Length < 6) return string.Empty;
             // The placeholder "??" means the make is taken from the account itself rather than
             // from the number.
-            var marke = nummern[1] == "??" ? konto.Marke : nummern[1];
+            var marke = (nummern[1] == "??" ? konto.Marke : nummern[1]).PadLeft(2, '0');
             if (!_makes.Contains(marke))
             {
                 _makes.Add(marke);
             }
 
-            var betrieb = nummern[2] == "??" ? konto.Betrieb : nummern[2];
+            var betrieb = (nummern[2] == "??" ? konto.Betrieb : nummern[2]).PadLeft(2, '0');
             if (!_sites.Contains(betrieb))
             {
                 _sites.Add(betrieb);
@@ -117,8 +118,8 @@ namespace SELDAVIO.Model.Mandant
                 _departments.Add(department);
             }
 
-            // The padded make and site here may differ from the unpadded values in the sets, so
-            // "1" is written as "01" in the record but stays "1" in MakeList and BmCodeList.
+            // Make and site are padded before they go into the sets, so "1" is "01" in the record,
+            // MakeList and BmCodeList alike.
             _accounts.Add(new XElement(Tns + "Record",
                                                 new XElement(Tns + "Account", nummern[0].PadLeft(4, '0')),
                                                 new XElement(Tns + "Make", marke.PadLeft(2, '0')),

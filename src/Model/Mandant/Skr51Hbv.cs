@@ -145,17 +145,18 @@ namespace SELDAVIO.Model.Mandant
 		public string BalanceBody(HaendlerKonto konto)
 		{
 			// Expects at least six hyphen-separated parts (account, make, branch, origin, channel,
-			// cost carrier); fewer parts make the index access throw.
+			// cost carrier); a key with fewer parts is not formatted yet and gets no record.
 			var accountComponents = konto.Kontonummer.Split('-');
+			if (accountComponents.Length < 6) return string.Empty;
 			// "??" in the make or branch part means that value is taken from the account's own
-			// Marke or Betrieb.
-			var make = accountComponents[1] == "??" ? konto.Marke : accountComponents[1];
+			// Marke or Betrieb; both are padded to two digits, as in the record.
+			var make = (accountComponents[1] == "??" ? konto.Marke : accountComponents[1]).PadLeft(2, '0');
 			if (!_makes.Contains(make))
 			{
 				_makes.Add(make);
 			}
 
-			var branch = accountComponents[2] == "??" ? konto.Betrieb : accountComponents[2];
+			var branch = (accountComponents[2] == "??" ? konto.Betrieb : accountComponents[2]).PadLeft(2, '0');
 			if (!_sites.Contains(branch))
 			{
 				_sites.Add(branch);

@@ -69,6 +69,9 @@ namespace SELDAVIO.Tests.Model
 
                 var header = mandant.BalanceHeader;
                 var body = mandant.BalanceBody(konto);
+                // A SKR51 number not yet formatted into six parts gets no record.
+                if (xml.ContainsKey(name) && xml[name][0] == "CumulatedYear")
+                    Assert.AreEqual("", mandant.BalanceBody(new HaendlerKonto(KontoTypen.SuSa) { Kontonummer = "10109999" }), name.ToString());
                 var footer = mandant.BalanceFooter;
                 Assert.IsTrue(mandant.BalanceDatei, name.ToString());
                 if (text.ContainsKey(name))
@@ -81,6 +84,8 @@ namespace SELDAVIO.Tests.Model
                 var dokument = XDocument.Parse(footer);
                 Assert.AreEqual(xml[name][1], dokument.Descendants().Single(e => e.Name.LocalName == xml[name][0]).Value, name.ToString());
                 Assert.IsTrue(dokument.Descendants().Any(e => e.Value == "123456"), name.ToString());
+                // Brand 1 is make 01 in the make list too, as in the record.
+                CollectionAssert.IsSubsetOf(dokument.Descendants("MakeListEntry").Select(e => e.Element("Make").Value), new[] { "01" }, name.ToString());
             }
         }
     }
