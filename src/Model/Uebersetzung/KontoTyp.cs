@@ -90,7 +90,7 @@ namespace SELDAVIO.Model.Uebersetzung
             // D compared with anything is equal, and S and V count as the same type. Equals is
             // looser than GetHashCode, so this type is unsafe as a key in hash sets.
             return (typ == _kontoTyp)
-                    || ((typ == Typ.D) || (typ == Typ.D))
+                    || ((typ == Typ.D) || (_kontoTyp == Typ.D))
                     || (typ == Typ.V && _kontoTyp == Typ.S) || ((typ == Typ.S) && (_kontoTyp == Typ.V));
         }
 

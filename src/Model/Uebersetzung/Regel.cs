@@ -15,7 +15,7 @@ namespace SELDAVIO.Model.Uebersetzung
         internal static String Hauptbetrieb = "01";
         
         private readonly String _markeDefault;
-        private readonly String _betriebDefault;
+        private readonly String _betriebDefault = Hauptbetrieb;
         private readonly String _markeRegel = "0";
         private readonly String _betriebRegel = "0";
 
