@@ -36,12 +36,12 @@ namespace SELDAVIO.View
         /// </summary>
         private void KonfigurationLaden()
         {
-            if (File.Exists(Constants.ConfigDatei))
+            // A missing config file is first written with its defaults, as the first start does.
+            if (!File.Exists(Constants.ConfigDatei))
             {
-                _seldavioConfig = SeldavioConfig.GetInstance(Constants.ConfigDatei);
+                new Control.IO.SeldavioConfigIO(Constants.ConfigDatei).Speichern(new SeldavioConfig());
             }
-            // If the config file does not exist, _seldavioConfig stays null and the first access here
-            // throws a NullReferenceException.
+            _seldavioConfig = SeldavioConfig.GetInstance(Constants.ConfigDatei);
             cbMandant.Text = _seldavioConfig.Einstellungen.Mandantenname.ToString();
             txtHnr.Text = _seldavioConfig.Einstellungen.Haendlernummer;
             txtHändlerKontenrahmen.Text = _seldavioConfig.Einstellungen.Haendlerkontenrahmen.ToString();
@@ -77,15 +77,22 @@ namespace SELDAVIO.View
         /// <param name="e"></param>
         private void ButtonClick1(object sender, RoutedEventArgs e)
         {
-            // Enum.Parse throws if the combo text is not a Mandanten member name, and the save
-            // then stops before anything is written.
-            _seldavioConfig.Einstellungen.Mandantenname = (Mandant.Mandanten) Enum.Parse(typeof (Mandant.Mandanten),
-                cbMandant.Text);
+            // A combo text that is not a Mandanten member name, or an empty or non-numeric
+            // chart-of-accounts field, is reported and nothing is saved.
+            Mandant.Mandanten mandantenname;
+            int haendlerKontenrahmen, herstellerKontenrahmen;
+            if (!Enum.TryParse(cbMandant.Text, out mandantenname)
+                || !Int32.TryParse(txtHändlerKontenrahmen.Text, out haendlerKontenrahmen)
+                || !Int32.TryParse(txtHerstellerKontenrahmen.Text, out herstellerKontenrahmen))
+            {
+                MessageBox.Show("Der Mandant muss ein bekannter Name, die Stellen der Kontenrahmen müssen Zahlen sein.",
+                    "Hinweis", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                return;
+            }
+            _seldavioConfig.Einstellungen.Mandantenname = mandantenname;
             _seldavioConfig.Einstellungen.Haendlernummer = txtHnr.Text;
-            // Int32.Parse throws on empty or non-numeric input, so a blank chart-of-accounts field
-            // prevents saving.
-            _seldavioConfig.Einstellungen.Haendlerkontenrahmen = Int32.Parse(txtHändlerKontenrahmen.Text);
-            _seldavioConfig.Einstellungen.Herstellerkontenrahmen = Int32.Parse(txtHerstellerKontenrahmen.Text);
+            _seldavioConfig.Einstellungen.Haendlerkontenrahmen = haendlerKontenrahmen;
+            _seldavioConfig.Einstellungen.Herstellerkontenrahmen = herstellerKontenrahmen;
             _seldavioConfig.Einstellungen.Hauptmarke = txtHauptmarke.Text;
             _seldavioConfig.Einstellungen.Hauptbetrieb = txtHauptbetrieb.Text;
             _seldavioConfig.Einstellungen.Geschaeftsjahr = txtGeschäftsjahr.Text;
@@ -103,9 +110,9 @@ namespace SELDAVIO.View
             _seldavioConfig.Einstellungen.DepartmentUebersetzung.Clear();
             foreach (object item in lbÜbersetzungen.Items)
             {
-                // A value that itself contains ':' is cut at the first colon and loses its
-                // remainder; a text without ':' makes splitted[1] throw.
-                string[] splitted = item.ToString().Split(':');
+                // Split at the first colon only, so a value that itself contains ':' stays whole; a
+                // text without ':' makes splitted[1] throw.
+                string[] splitted = item.ToString().Split(new[] {':'}, 2);
                 _seldavioConfig.Einstellungen.DepartmentUebersetzung.Add(new UebersetzungXml {Von = splitted[0].Trim(), Nach = splitted[1].Trim()});
             }
 
