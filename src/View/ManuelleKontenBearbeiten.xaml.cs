@@ -13,6 +13,11 @@ namespace SELDAVIO.View
     {
         public List<HaendlerKonto> ManuelleKonten;
 
+        /// <summary>
+        /// Each account's value as the window opened, for Ignorieren.
+        /// </summary>
+        private readonly List<string> _importWerte;
+
         public ManuelleKontenBearbeiten (IEnumerable<HaendlerKonto> konten)
         {
             // Sorted by Ebene1 and then by account number, so the grid shows accounts grouped.
@@ -20,6 +25,7 @@ namespace SELDAVIO.View
             // Each account takes its prior-month balance before the grid binds, so the shown
             // values already include it.
             ManuelleKonten.ForEach(k => k.SaldoAusVormonat());
+            _importWerte = ManuelleKonten.Select(k => k.Saldo).ToList();
 
             InitializeComponent();
             // The grid binds to this same list, so edits in the Wert cells change ManuelleKonten
@@ -49,6 +55,9 @@ namespace SELDAVIO.View
         /// <param name="e"></param>
         private void BtnManuelleIgnorierenClick (object sender, RoutedEventArgs e)
         {
+            // The grid has written the edits into the accounts already: they are set back.
+            for (var i = 0; i < ManuelleKonten.Count; i++)
+                ManuelleKonten[i].Saldo = _importWerte[i];
             BtnManuelleSpeichern.IsEnabled = false;
             Close();
         }
