@@ -27,49 +27,52 @@ namespace SELDAVIO.Control.Tasks {
             _konten = Data.GetKonten();
 
             if (_mandant.BalanceDatei) {
-                var balanceDatei = DateiStream(Config.AktuellePeriode.BalanceDatei);
-                ReportProgress(20);
+                using (var balanceDatei = DateiStream(Config.AktuellePeriode.BalanceDatei)) {
+                    ReportProgress(20);
 
-                balanceDatei.WriteLine(_mandant.BalanceHeader);
-                foreach (var konto in _konten.Where(k => !k.Summe.Equals(decimal.Zero))) {
-                    var body = _mandant.BalanceBody(konto);
-                    // A client can return an empty body to leave an account out of the balance
-                    // file.
-                    if (body.Length > 0) {
-                        balanceDatei.WriteLine(body);
+                    balanceDatei.WriteLine(_mandant.BalanceHeader);
+                    foreach (var konto in _konten.Where(k => !k.Summe.Equals(decimal.Zero))) {
+                        var body = _mandant.BalanceBody(konto);
+                        // A client can return an empty body to leave an account out of the balance
+                        // file.
+                        if (body.Length > 0) {
+                            balanceDatei.WriteLine(body);
+                        }
                     }
+                    // Write, not WriteLine, so the footer is not followed by a line break.
+                    balanceDatei.Write(_mandant.BalanceFooter);
+                    balanceDatei.Close();
                 }
-                // Write, not WriteLine, so the footer is not followed by a line break.
-                balanceDatei.Write(_mandant.BalanceFooter);
-                balanceDatei.Close();
             }
 
             ReportProgress(40);
             if (_mandant.AccountsDatei) {
-                var accountsDatei = DateiStream(Config.AktuellePeriode.AccountsDatei);
-                ReportProgress(60);
-                accountsDatei.WriteLine(_mandant.AccountsHeader);
-                foreach (var konto in _konten.Where(k => !k.Summe.Equals(decimal.Zero))) {
-                    accountsDatei.WriteLine(_mandant.AccountsBody(konto));
+                using (var accountsDatei = DateiStream(Config.AktuellePeriode.AccountsDatei)) {
+                    ReportProgress(60);
+                    accountsDatei.WriteLine(_mandant.AccountsHeader);
+                    foreach (var konto in _konten.Where(k => !k.Summe.Equals(decimal.Zero))) {
+                        accountsDatei.WriteLine(_mandant.AccountsBody(konto));
+                    }
+                    accountsDatei.Write(_mandant.AccountsFooter);
+                    accountsDatei.Close();
                 }
-                accountsDatei.Write(_mandant.AccountsFooter);
-                accountsDatei.Close();
             }
 
             // An empty protocol file name turns the protocol export off.
             if (!_debugExportFile.Equals("")) {
-                var debugDatei = DateiStream(_debugExportFile);
-                ReportProgress(80);
-                var konten = new List<string>();
-                foreach (var konto in _konten) {
-                    konten.AddRange(konto.KontoCsv);
+                using (var debugDatei = DateiStream(_debugExportFile)) {
+                    ReportProgress(80);
+                    var konten = new List<string>();
+                    foreach (var konto in _konten) {
+                        konten.AddRange(konto.KontoCsv);
+                    }
+                    // The lines are sorted as strings, so accounts come out in the order of their
+                    // first field and not in list order.
+                    konten.Sort();
+                    debugDatei.WriteLine(DebugHeader);
+                    konten.ForEach(debugDatei.WriteLine);
+                    debugDatei.Close();
                 }
-                // The lines are sorted as strings, so accounts come out in the order of their
-                // first field and not in list order.
-                konten.Sort();
-                debugDatei.WriteLine(DebugHeader);
-                konten.ForEach(debugDatei.WriteLine);
-                debugDatei.Close();
             }
             var sum = string.Format("{0:c}", _konten.Sum(k => k.KontoTyp == KontoTypen.SuSa ? k.Summe : decimal.Zero));
             var sOWum = string.Format("{0:c}", _konten.Sum(k => k.KontoTyp == KontoTypen.SuSa ? k.SummeOhneFaktor : decimal.Zero));

@@ -44,25 +44,26 @@ namespace SELDAVIO.Control.Tasks {
                 {"FehlenderCase", new List<string> {"Konten ohne Case"}},
                 {"FehlerhafteZeile", new List<string> {"Im Kontenrahmen nicht als Konto erkannte Zeilen"}}
             };
-            var reader = new StreamReader(
-                Config.Kontenrahmen, Constants.CsvEncoding);
-            reader.ReadLine(); // skip first line
-            while (!reader.EndOfStream) {
-                try {
-                    ZeileVerarbeiten(reader.ReadLine());
-                } catch (KontoDoppeltException ex) {
-                    exceptions["KontoDoppelt"].Add(ex.Message);
-                    Logger.Progress("Doppeltes Konto im Kontenrahmen: " + ex.Message);
-                } catch (FehlendeBeschriftungException ex) {
-                    exceptions["FehlendeBeschriftung"].Add(ex.Message);
-                } catch (FehlenderCaseException ex) {
-                    exceptions["FehlenderCase"].Add(ex.Message);
-                } catch (FehlerhafteZeileException ex) {
-                    exceptions["FehlerhafteZeile"].Add(ex.Message);
+            using (var reader = new StreamReader(
+                Config.Kontenrahmen, Constants.CsvEncoding)) {
+                reader.ReadLine(); // skip first line
+                while (!reader.EndOfStream) {
+                    try {
+                        ZeileVerarbeiten(reader.ReadLine());
+                    } catch (KontoDoppeltException ex) {
+                        exceptions["KontoDoppelt"].Add(ex.Message);
+                        Logger.Progress("Doppeltes Konto im Kontenrahmen: " + ex.Message);
+                    } catch (FehlendeBeschriftungException ex) {
+                        exceptions["FehlendeBeschriftung"].Add(ex.Message);
+                    } catch (FehlenderCaseException ex) {
+                        exceptions["FehlenderCase"].Add(ex.Message);
+                    } catch (FehlerhafteZeileException ex) {
+                        exceptions["FehlerhafteZeile"].Add(ex.Message);
+                    }
                 }
+                ProblemeMelden(exceptions.Values);
+                reader.Close();
             }
-            ProblemeMelden(exceptions.Values);
-            reader.Close();
         }
 
         private void ZeileVerarbeiten(string zeile) {

@@ -439,17 +439,17 @@ namespace SELDAVIO.Model.Konto
         public static Periode AktuellePeriode = new Periode("200001");
 
         /// <summary>
-        /// Carries the newest balance forward when the current period has none; "0" if there is no
-        /// balance at all.
+        /// Carries the newest earlier balance forward when the current period has none; "0" if
+        /// there is no earlier balance.
         /// </summary>
         internal void SaldoAusVormonat()
         {
             if (null != SaldoSuchen(AktuellePeriode.ToString()))
                 return;
 
-            // Sorting puts the newest at the end, but a later period than the current one would
-            // also be taken.
-            Saldo = (ZugeordneteSaldi.Count == 0) ? "0" : ZugeordneteSaldi.Last().Soll.ToString(Constants.Zahlenformat);
+            // Sorting puts the newest at the end; balances of later periods are passed over.
+            var vormonat = ZugeordneteSaldi.LastOrDefault(saldo => string.Compare(saldo.Periode, AktuellePeriode.ToString(), StringComparison.Ordinal) < 0);
+            Saldo = (vormonat == null) ? "0" : vormonat.Soll.ToString(Constants.Zahlenformat);
         }
 
         /// <summary>

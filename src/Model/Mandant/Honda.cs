@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using SELDAVIO.Model.Konto;
 
@@ -42,8 +43,8 @@ namespace SELDAVIO.Model.Mandant
 
 		public string BalanceBody(HaendlerKonto konto)
 		{
-			// Replacing ',' with '.' also changes commas inside the description.
-			return string.Format("{0};{1};{2};{3}", KontonummerFormatieren(konto), konto.Bezeichnung, konto.SummeAktuellePeriode, konto.Summe).Replace(',', '.');
+			// The amounts are written with a decimal point; the description stays as it is.
+			return string.Format(CultureInfo.InvariantCulture, "{0};{1};{2};{3}", KontonummerFormatieren(konto), konto.Bezeichnung, konto.SummeAktuellePeriode, konto.Summe);
 		}
 
 		public string AccountsHeader

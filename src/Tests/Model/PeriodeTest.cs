@@ -6,6 +6,15 @@ namespace SELDAVIO.Tests.Model
     [TestFixture]
     class PeriodeTest
     {
+        /// <summary>
+        /// The fiscal-year start is shared by all tests: back to its "01" default.
+        /// </summary>
+        [TearDown]
+        public void Aufraeumen()
+        {
+            Periode.ErsterMonatImGeschaeftsjahr = "01";
+        }
+
         [Test]
         public void StandardwerteFuerBeliebigePeriode()
         {
@@ -61,8 +70,7 @@ namespace SELDAVIO.Tests.Model
             // Jahresbeginn stays 201301.
             Assert.AreEqual("201201", periode2.Bilanzbeginn.ToString());
 
-            // Leaves the static fiscal-year start at "09", which affects any later test relying on
-            // the "01" default.
+            // Sets the static fiscal-year start to "09"; the TearDown puts the "01" default back.
             Periode.ErsterMonatImGeschaeftsjahr = "09";
         }
 
